@@ -469,7 +469,7 @@ public class AITerroist : MonoBehaviour {
 	/// <summary>
 	/// Ignores further damage once dead, so the death sound and animation start only once.
 	/// </summary>
-	void damage(int dam)
+	void ApplyDamage(int dam)
 	{
 		if (hhp <= 0) return;
 		hhp = hhp - dam;

@@ -23,7 +23,7 @@ public class AIZombie : AITerroist
         timeGoHide = Random.Range(5f, 12f);
 
         hp += Static.level * 10;
-        // hhp is the health that damage() reduces; hp only seeds it.
+        // hhp is the health that ApplyDamage() reduces; hp only seeds it.
         hhp = hp;
 
         mTransform = transform;
@@ -358,7 +358,7 @@ public class AIZombie : AITerroist
         }
     }
 
-    private void damage(int dam)
+    private void ApplyDamage(int dam)
     {
         // Keeps a dead zombie from dying, scoring or scheduling its disable a second time.
         if (hhp <= 0)

@@ -109,9 +109,8 @@ public class Knife : MonoBehaviour {
 						blood.transform.position = hit.point;
 						blood.transform.rotation = Quaternion.identity;
 					}
-                    // The damage is a float; receivers expecting an int parameter may not accept
-                    // it through SendMessage.
-                    hit.collider.SendMessageUpwards("ApplyDamage", meleeDamage, SendMessageOptions.DontRequireReceiver);
+                    // Receivers take the damage as an int.
+                    hit.collider.SendMessageUpwards("ApplyDamage", (int)meleeDamage, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

@@ -47,8 +47,6 @@ public class MyBullet : MonoBehaviour {
 							// Everything in the radius except Terrain is damaged, and each
 							// collider gets the message.
 							if (hit.tag != "Terrain") {
-									// Rockets send ApplyDamage while bullets send damage, so a
-									// target must implement the matching name.
 									hit.gameObject.SendMessage ("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 							}
 					}
@@ -71,7 +69,7 @@ public class MyBullet : MonoBehaviour {
 								_smoke.transform.rotation = Quaternion.identity;
 						}
 				}			
-					collision.gameObject.SendMessage("damage",damage,SendMessageOptions.DontRequireReceiver);
+					collision.gameObject.SendMessage("ApplyDamage",damage,SendMessageOptions.DontRequireReceiver);
 					this.gameObject.SetActive(false);
 		}
 		
