@@ -149,7 +149,7 @@ public class Host
 				s.AppendFormat(" | \"{0}\" at y {1:F0}", go.transform.Find("Text").GetComponent<Text>().text, go.transform.Find("Text").position.y);
 		Transform cam = player.transform.Find("Main Camera");
 		float pitch = cam.localRotation.eulerAngles.x;
-		s.AppendFormat(" | player {0} yaw {1:F0} pitch {2:F0}", player.transform.position, player.transform.eulerAngles.y, (pitch > 180 ? 360 - pitch : -pitch) + 0f);
+		s.AppendFormat(" | player {0} yaw {1:F0} pitch {2:F0}", player.transform.position, player.transform.eulerAngles.y, Math.Round(pitch > 180 ? 360 - pitch : -pitch) + 0.0);
 		Transform weapons = cam.Find("Weapons");
 		foreach (Transform weapon in weapons)
 			if (weapon.gameObject.activeSelf)

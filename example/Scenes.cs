@@ -27,7 +27,7 @@ public static class Scenes
 		Engine.scenes["scene2"] = () => Game(true);
 	}
 
-	static AudioClip Silent(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
+	static AudioClip Silent(string name) { return AudioClip.Create(name, 13230, 1, 44100, false); }
 
 	static GameObject Child(GameObject parent, string name, params Type[] components)
 	{

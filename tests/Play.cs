@@ -24,6 +24,7 @@ public class Play
 		}
 		PlayerPrefs.Reload();
 		SpawEnemy.score = 0;
+		Static.sensitivity = 1;
 		Static.canChangeWP = false;
 		CNMouseLook.fireRateValue = 0;
 		Advertisement.ready = true;
@@ -44,6 +45,17 @@ public class Play
 	}
 
 	public string Printed { get { return output.ToString(); } }
+	public static GameObject player { get { return GameObject.FindWithTag("Player"); } }
+	public static string Anim(GameObject go) { return go.GetComponent<Animation>().lastStarted; }
+
+	// An enemy from the pool at a spot, as SpawEnemy places one.
+	public static GameObject Enemy(float x, float z)
+	{
+		GameObject enemy = ObjectPooler.SharedInstance.GetPooledObject("Enemy");
+		enemy.SetActive(true);
+		enemy.transform.position = new Vector3(x, 0, z);
+		return enemy;
+	}
 	public static GameObject Find(string name) { return GameObject.Find(name); }
 	public static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 }
