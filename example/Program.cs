@@ -46,7 +46,7 @@ public class Host
 		string[] want = usage.Split(' ');
 		if (w.Length != want.Length) return "error: usage: " + usage;
 		for (int i = 1; i < w.Length; i++)
-			if (char.IsUpper(want[i][0]) && want[i] != "ZONE" && want[i] != "OBJECT" && want[i] != "METHOD" && want[i] != "SCENE" && float.IsNaN(n[i]))
+			if (Array.IndexOf(new[] { "S", "X", "Y", "DX", "DY" }, want[i]) >= 0 && float.IsNaN(n[i]))
 				return "error: bad number '" + w[i] + "'";
 		switch (w[0])
 		{

@@ -2,6 +2,7 @@
 // process), saved settings in a file of the test's own and the printed lines captured.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -45,8 +46,27 @@ public class Play
 	}
 
 	public string Printed { get { return output.ToString(); } }
+	public static float Hp { get { return GameObject.Find("Canvas").transform.Find("HP/Image").localScale.x; } }
+
+	// Runs frames until the condition holds, at most the given seconds.
+	public bool Until(Func<bool> condition, float seconds)
+	{
+		for (float t = 0; t < seconds; t += Engine.frameTime)
+		{
+			if (condition()) return true;
+			Run("wait 0.0167");
+		}
+		return condition();
+	}
 	public static GameObject player { get { return GameObject.FindWithTag("Player"); } }
 	public static string Anim(GameObject go) { return go.GetComponent<Animation>().lastStarted; }
+
+	// The fill of an enemy's health bar, as the screen shows it.
+	public static float Bar(GameObject enemy)
+	{
+		object bar = typeof(AITerroist).GetField("hBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy.GetComponent<AITerroist>());
+		return ((GameObject)bar).transform.GetChild(0).localScale.x;
+	}
 
 	// An enemy from the pool at a spot, as SpawEnemy places one.
 	public static GameObject Enemy(float x, float z)
