@@ -59,6 +59,8 @@ public class EnemyTests
 		zombie.SendMessage("ApplyDamage", 1000);
 		Assert.Contains("TextScore \"Score 100\" | TextLevel \"Level 1\" | TextBullet \"50\" | TextToast", play.Run("wait 0.1"));
 		Assert.StartsWith("dead", Play.Anim(zombie));
+		zombie.SendMessage("ApplyDamage", 1000);
+		Assert.Equal(100, SpawEnemy.score);
 		Assert.DoesNotContain("TextToast", play.Run("wait 2"));
 	}
 }

@@ -24,7 +24,9 @@ public class WeaponTests
 		Assert.True(Sounded("soundEmpty"));
 		Assert.Contains("Pistol reload", play.Run("tap reload"));
 		Assert.False(Static.canChangeWP);
-		Assert.Equal(0, Bullets(play.Run("wait 2.9")));
+		Assert.Equal(0, Bullets(play.Run("hold fire 0.5")));
+		Assert.False(Sounded("soundEmpty"));
+		Assert.Equal(0, Bullets(play.Run("wait 2.4")));
 		Assert.Contains("TextBullet \"50\" | HP 1.00 | player (0.0, 2.0, 0.0) yaw 0 pitch 0 | Pistol idle", play.Run("wait 0.2"));
 		Assert.True(Static.canChangeWP);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));

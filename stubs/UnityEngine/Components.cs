@@ -7,7 +7,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public enum WrapMode { Default, Once, Loop }
 	public enum PlayMode { StopSameLayer, StopAll }
 
 	public class AnimationState
@@ -47,7 +47,6 @@ namespace UnityEngine
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode) { AnimationState s = this[name]; lastStarted = name; return true; }
 		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void Blend(string name) { AnimationState s = this[name]; }
 		public void Blend(string name, float targetWeight) { AnimationState s = this[name]; }
 		public void Rewind(string name) { AnimationState s = this[name]; }
@@ -72,7 +71,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return Engine.time < until; } }
 		public void Play() { if (clip) until = Engine.time + clip.length; }
 		public void PlayOneShot(AudioClip c) { if (c) until = Math.Max(until, Engine.time + c.length); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
 		public void Stop() { until = -1; }
 	}
 
@@ -151,7 +149,6 @@ namespace UnityEngine
 		// Forgets what was read, so the next read comes from the file at path.
 		public static void Reload() { values = null; }
 		public static int GetInt(string key, int defaultValue) { int v; return Values().TryGetValue(key, out v) ? v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static void SetInt(string key, int value) { Values()[key] = value; }
 		public static void DeleteAll() { Values().Clear(); Save(); }
 		public static void Save()

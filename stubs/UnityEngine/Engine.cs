@@ -167,8 +167,7 @@ namespace UnityEngine
 			if (m == null || m.GetParameters().Length != 0) return;
 			try
 			{
-				object r = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, null, null);
-				if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
+				m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, null, null);
 			}
 			catch (Exception e) { Report(e); }
 		}
@@ -356,8 +355,7 @@ namespace UnityEngine
 	}
 
 	public class Coroutine { }
-	public class YieldInstruction { }
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -378,7 +376,7 @@ namespace UnityEngine
 		public static float time { get { return (float)Engine.time; } }
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public struct Touch
 	{
@@ -391,10 +389,8 @@ namespace UnityEngine
 	{
 		public static Touch[] touches = new Touch[0];
 		static HashSet<KeyCode> held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
-		public static int touchCount { get { return touches.Length; } }
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !before.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && before.Contains(key); }
 		internal static void EndFrame() { before = new HashSet<KeyCode>(held); }
 		internal static void Clear() { held.Clear(); before.Clear(); }

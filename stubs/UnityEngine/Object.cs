@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return id; }
 
 		// A destroyed Object equals null and is false as a bool, as in Unity.
 		static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
@@ -48,7 +47,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -124,7 +122,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options); }
 		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
@@ -173,9 +170,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, value, options); }
 
 		internal Component ShallowCopy() { return (Component)MemberwiseClone(); }
@@ -240,7 +234,6 @@ namespace UnityEngine
 			if (was != gameObject.activeInHierarchy) Engine.ActiveChanged(gameObject, !was);
 		}
 
-		public Transform root { get { Transform t = this; while (!(t.parentTransform is null)) t = t.parentTransform; return t; } }
 		public Vector3 position
 		{
 			get { return parentTransform is null ? localPosition : parentTransform.TransformPoint(localPosition); }

@@ -77,8 +77,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -98,12 +96,7 @@ namespace UnityEngine
 			return list;
 		}
 
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore)
-		{
-			if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); }
-			else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
-		}
+		public static void IgnoreCollision(Collider a, Collider b) { ignored.Add((a, b)); ignored.Add((b, a)); }
 
 		// Where the ray (origin + t dir) enters the box, or -1; a ray starting inside gives -1.
 		static float Enter(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out Vector3 normal)
@@ -135,7 +128,6 @@ namespace UnityEngine
 			return near;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		// The nearest hit, skipping colliders that hold the origin and layers not in the mask.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
