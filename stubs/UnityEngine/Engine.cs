@@ -21,10 +21,10 @@ namespace UnityEngine
 		static double fixedTime;
 
 		class Routine { public MonoBehaviour owner; public IEnumerator it; public double until; public int frame; }
-		class Call_ { public MonoBehaviour owner; public string method; public double due; }
+		class Delayed { public MonoBehaviour owner; public string method; public double due; }
 		class Doom { public Object obj; public double due; }
 		static readonly List<Routine> routines = new List<Routine>();
-		static readonly List<Call_> invokes = new List<Call_>();
+		static readonly List<Delayed> invokes = new List<Delayed>();
 		static readonly List<Doom> dooms = new List<Doom>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -75,12 +75,6 @@ namespace UnityEngine
 			build();
 		}
 
-		public static void Run(float seconds)
-		{
-			int frames = (int)Math.Round(seconds / frameTime);
-			for (int i = 0; i < frames; i++) Frame();
-		}
-
 		public static void Frame()
 		{
 			Time.frameCount++;
@@ -102,7 +96,7 @@ namespace UnityEngine
 				if (go.activeInHierarchy)
 					foreach (AI.NavMeshAgent a in go.GetComponents<AI.NavMeshAgent>()) a.Move(dt);
 			RunRoutines();
-			foreach (Call_ c in invokes.ToArray())
+			foreach (Delayed c in invokes.ToArray())
 				if (c.due <= time + 1e-6)
 				{
 					invokes.Remove(c);
@@ -258,7 +252,7 @@ namespace UnityEngine
 
 		internal static void Invoke(MonoBehaviour owner, string method, float delay)
 		{
-			invokes.Add(new Call_ { owner = owner, method = method, due = time + delay });
+			invokes.Add(new Delayed { owner = owner, method = method, due = time + delay });
 		}
 
 		internal static void Destroy(Object obj, float delay)
