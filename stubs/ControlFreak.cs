@@ -39,6 +39,7 @@ public class TouchController : MonoBehaviour
 	// Zones and sticks in the host's order: a touch belongs to the first that holds where it began.
 	public List<TouchZone> order = new List<TouchZone>();
 	int polled = -1;
+	HashSet<int> fingers = new HashSet<int>();
 
 	public TouchZone GetZone(int i) { Poll(); return zones[i]; }
 	public TouchStick GetStick(int i) { Poll(); return sticks[i]; }
@@ -57,10 +58,12 @@ public class TouchController : MonoBehaviour
 			if (held == null || !enabled) z.finger = -1;
 			else z.pos = held.Value.position;
 		}
-		if (!enabled) return;
+		HashSet<int> before = fingers;
+		fingers = new HashSet<int>();
 		foreach (Touch t in Input.touches)
 		{
-			if (order.Exists(z => z.finger == t.fingerId)) continue;
+			fingers.Add(t.fingerId);
+			if (!enabled || before.Contains(t.fingerId)) continue;
 			TouchZone owner = order.Find(z => z.rect.Contains(t.position));
 			if (owner == null || owner.finger >= 0) continue;
 			owner.finger = t.fingerId;

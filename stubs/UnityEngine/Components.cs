@@ -45,11 +45,11 @@ namespace UnityEngine
 		}
 
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
-		public bool Play(string name, PlayMode mode) { AnimationState s = this[name]; lastStarted = name; return true; }
+		public bool Play(string name, PlayMode mode) { lastStarted = name; return true; }
 		public void CrossFade(string name) { Play(name); }
-		public void Blend(string name) { AnimationState s = this[name]; }
-		public void Blend(string name, float targetWeight) { AnimationState s = this[name]; }
-		public void Rewind(string name) { AnimationState s = this[name]; }
+		public void Blend(string name) { }
+		public void Blend(string name, float targetWeight) { }
+		public void Rewind(string name) { }
 		public void Stop() { lastStarted = ""; }
 	}
 
