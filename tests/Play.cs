@@ -68,6 +68,20 @@ public class Play
 		return ((GameObject)bar).transform.GetChild(0).localScale.x;
 	}
 
+	// A BulletDamage shot flying along the z axis, its impact effects a blank prefab.
+	public static BulletDamage Shot(float x, float z, float speed)
+	{
+		GameObject shot = new GameObject("Shot");
+		shot.transform.position = new Vector3(x, 3, z);
+		Rigidbody body = shot.AddComponent<Rigidbody>();
+		body.velocity = new Vector3(0, 0, speed);
+		body.useGravity = false;
+		shot.AddComponent<SphereCollider>().radius = 0.1f;
+		BulletDamage damage = shot.AddComponent<BulletDamage>();
+		damage.effect = damage.effect_untagged = Engine.Prefab("Impact");
+		return damage;
+	}
+
 	// An enemy from the pool at a spot, as SpawEnemy places one.
 	public static GameObject Enemy(float x, float z)
 	{

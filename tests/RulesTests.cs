@@ -37,15 +37,9 @@ public class RulesTests
 			other.transform.position = new Vector3(10, 3, 5);
 			other.AddComponent<BoxCollider>();
 		}
-		GameObject shot = new GameObject("Shot");
-		shot.transform.position = new Vector3(10, 3, 0);
-		Rigidbody body = shot.AddComponent<Rigidbody>();
-		body.velocity = new Vector3(0, 0, 50);
-		body.useGravity = false;
-		shot.AddComponent<SphereCollider>().radius = 0.1f;
-		shot.AddComponent<BulletDamage>().effect_untagged = Engine.Prefab("Impact");
+		BulletDamage shot = Play.Shot(10, 0, 50);
 		play.Run("wait 0.3");
-		Assert.True(shot);
+		Assert.True(shot.gameObject);
 		Assert.Null(GameObject.Find("Impact(Clone)"));
 	}
 }
