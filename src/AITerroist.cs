@@ -119,7 +119,7 @@ public class AITerroist : MonoBehaviour {
 		targetRandom = nodeArrayPoints.GetChild(UnityEngine.Random.Range(0,nodeArrayPoints.transform.childCount)).position;
 		// Health grows by 20 per level; for example, at level 3 with hp 200 the enemy starts with
 		// 260.
-		hp = hp + (Static.level * 20);
+		hp = hp + (SpawEnemy.level * 20);
 		hhp = hp;
 		hBar.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
 		if (agent != null)
@@ -487,6 +487,7 @@ public class AITerroist : MonoBehaviour {
 			// Picks one of dead1, dead2 or dead3; the upper bound of the integer Range is
 			// exclusive.
 			anim.GetComponent<Animation>().Play("dead" + UnityEngine.Random.Range (1, 4),PlayMode.StopAll);
+			SpawEnemy.ins.addScore(scoreAdward);
 			
 			// The body is hidden after 5 seconds so the death animation can play out.
 			Invoke("disableObject",5.0f);

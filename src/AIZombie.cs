@@ -22,7 +22,7 @@ public class AIZombie : AITerroist
         state = State.GOTOLASTPOSTARGET;
         timeGoHide = Random.Range(5f, 12f);
 
-        hp += Static.level * 10;
+        hp += SpawEnemy.level * 10;
         // hhp is the health that ApplyDamage() reduces; hp only seeds it.
         hhp = hp;
 
@@ -36,7 +36,7 @@ public class AIZombie : AITerroist
 
         // pick another target
         targetRandom = nodeArrayPoints.GetChild(Random.Range(0, nodeArrayPoints.transform.childCount)).position;
-        hp += Static.level * 20;
+        hp += SpawEnemy.level * 20;
         hhp = hp;
 
         // Resets what a previous death changed (stopped agent, heavy drag, no gravity, colliders

@@ -31,6 +31,7 @@ public class CanvasScript : MonoBehaviour {
 	}
 
 	public void mainMenuClick(){
+		Time.timeScale = 1;
 		Application.LoadLevel("loading");
 		// The scene switch takes effect after this frame, so the loading scene still sees this
 		// value.

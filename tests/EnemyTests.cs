@@ -35,7 +35,7 @@ public class EnemyTests
 		enemy.SendMessage("ApplyDamage", 60);
 		Assert.Contains("bar 0.75", play.Run("wait 0.1"));
 		enemy.SendMessage("ApplyDamage", 180);
-		play.Run("wait 0.1");
+		Assert.Matches("TextScore \"Score 50\" .* TextToast \"Enemy down\"", play.Run("wait 0.1"));
 		Assert.StartsWith("dead", Play.Anim(enemy));
 		Assert.False(enemy.GetComponent<CapsuleCollider>().enabled);
 		Assert.True(enemy.activeSelf);
@@ -43,7 +43,7 @@ public class EnemyTests
 		Assert.True(enemy.activeSelf);
 		play.Run("wait 0.2");
 		Assert.False(enemy.activeSelf);
-		Assert.Equal(0, SpawEnemy.score);
+		Assert.Equal(enemy.GetComponent<AITerroist>().scoreAdward, SpawEnemy.score);
 	}
 
 	[Fact]

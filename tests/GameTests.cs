@@ -20,6 +20,11 @@ public class GameTests
 		SpawEnemy.level = 1;
 		Assert.Contains("TextLevel \"Level 1\"", play.Run("wait 163.8"));
 		Assert.Contains("TextLevel \"Level 2\"", play.Run("wait 0.2"));
+		AITerroist again = first.GetComponent<AITerroist>();
+		first.SetActive(false);
+		int hp = again.hp;
+		first.SetActive(true);
+		Assert.Equal(hp + 2 * 20, again.hp);
 		Transform text = GameObject.Find("LevelUpCanvas(Clone)").transform.Find("Text");
 		float y = text.position.y;
 		play.Run("wait 1");
