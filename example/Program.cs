@@ -1,6 +1,6 @@
 // The example host: starts the stand-in engine in a scene at 60 frames a second with a fixed random
 // seed, reads commands from standard input, one a line, and after each prints one line of what the
-// screen shows. Stand-ins print their own lines as things happen.
+// screen shows. Stand-ins print their own lines as things happen. It ends once the app quits.
 using System;
 using System.Globalization;
 using System.Reflection;
@@ -30,7 +30,9 @@ public class Host
 		{
 			line = line.Trim();
 			if (line == "" || line.StartsWith("#")) continue;
-			Console.WriteLine(host.Command(line) ?? host.Screen());
+			string error = host.Command(line);
+			if (Engine.quitting) break;
+			Console.WriteLine(error ?? host.Screen());
 		}
 	}
 

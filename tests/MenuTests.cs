@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +32,8 @@ public class MenuTests
 		Assert.Equal(1, AudioListener.volume);
 		Assert.Contains("menu t=", next.Run("click Canvas continueClick", "click Canvas mainMenuClick", "wait 0.1"));
 		Assert.Contains("[Advertisement] Show\n[Scene] loaded loading\n[Scene] loaded menu", next.Printed);
+		Assert.Contains("scene1 t=", next.Run("load scene1", "click Canvas pauseClick", "click Canvas mainMenuClick", "wait 0.1", "load scene1"));
+		Assert.Contains("TextBullet \"50\"", next.Run("wait 1.6"));
 	}
 
 	[Fact]
@@ -73,7 +77,8 @@ public class MenuTests
 		play.Run("wait 0.0167");
 		Assert.Contains("[StartApp] loadAd", play.Printed);
 		Assert.DoesNotContain("Quit", play.Printed);
-		play.Run("key escape");
+		Console.SetIn(new StringReader("key escape\nwait 1\n"));
+		Host.Main(new[] { "menu" });
 		Assert.EndsWith("[StartApp] onBackPressed Menu\n[Application] Quit\n", play.Printed);
 	}
 }

@@ -16,6 +16,8 @@ namespace UnityEngine
 		public static string sceneName = "";
 		public static float frameTime = 1f / 60;
 		public static string lastException;
+		// Set by Application.Quit: the app ends with that frame, and no frame runs after it.
+		public static bool quitting;
 		internal static double time;
 		internal static string pendingScene;
 		static double fixedTime;
@@ -50,6 +52,7 @@ namespace UnityEngine
 			Input.Clear();
 			pendingScene = null;
 			lastException = null;
+			quitting = false;
 		}
 
 		static void Clear()
@@ -77,6 +80,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			if (quitting) return;
 			Time.frameCount++;
 			float dt = frameTime * Time.timeScale;
 			Time.deltaTime = dt;
@@ -403,7 +407,7 @@ namespace UnityEngine
 		public static string companyName = "";
 		// Takes effect at the end of the frame: the scene's objects go and the host's builder runs.
 		public static void LoadLevel(string name) { Engine.pendingScene = name; }
-		public static void Quit() { Console.WriteLine("[Application] Quit"); }
+		public static void Quit() { Console.WriteLine("[Application] Quit"); Engine.quitting = true; }
 		public static void OpenURL(string url) { Console.WriteLine("[Application] OpenURL " + url); }
 	}
 }
