@@ -38,6 +38,8 @@ public class AITerroist : MonoBehaviour {
 	public float TIMEATTACK = 6;
 	
 	protected int hhp;
+	// The Inspector's hp, before any level bonus.
+	protected int hp0;
 	public Transform muzzleFlash;
 	protected AudioSource audioSource;
 	protected State state;
@@ -95,6 +97,7 @@ public class AITerroist : MonoBehaviour {
 		state = State.GOTOLASTPOSTARGET;
 		
 		timeGoHide = UnityEngine.Random.Range(5f, 12f);
+		hp0 = hp;
 
 		muzzleFlash.gameObject.SetActive(false);
 		
@@ -119,7 +122,7 @@ public class AITerroist : MonoBehaviour {
 		targetRandom = nodeArrayPoints.GetChild(UnityEngine.Random.Range(0,nodeArrayPoints.transform.childCount)).position;
 		// Health grows by 20 per level; for example, at level 3 with hp 200 the enemy starts with
 		// 260.
-		hp = hp + (SpawEnemy.level * 20);
+		hp = hp0 + (SpawEnemy.level * 20);
 		hhp = hp;
 		hBar.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
 		if (agent != null)
@@ -279,11 +282,12 @@ public class AITerroist : MonoBehaviour {
 		mTransform.position += dir * Time.deltaTime;
 		anim.GetComponent<Animation>().CrossFade("run");
 		
-		// If the enemy moved less than 0.04 units this frame for a total of over 2 seconds it is
-		// treated as stuck, and navigation resumes toward the nearest waypoint.
+		// If the enemy moved slower than 2.4 units a second (0.04 units in a frame at 60 frames a
+		// second) for a total of over 2 seconds it is treated as stuck, and navigation resumes
+		// toward the nearest waypoint.
 		Vector3 delMagOb = mTransform.position - lastPos;
 		delMagOb.y = 0;
-		if (delMagOb.magnitude < 0.04f) {
+		if (delMagOb.magnitude < 2.4f * Time.deltaTime) {
 			timeCount += Time.deltaTime;
 			
 			if (timeCount > 2.0f) {
@@ -322,8 +326,10 @@ public class AITerroist : MonoBehaviour {
 	/// </summary>
 	void Update ()
 	{
-		if (state == State.DEAD)
+		if (state == State.DEAD) {
+			hBar.SetActive(false);
 			return;
+		}
 		
 		if (state == State.ATTACK) {
 			if (CanSeeTarget ()) {

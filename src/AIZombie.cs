@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Awake runs before OnEnable on the first activation, so a new zombie gets both health bonuses: at
-/// level 2, +20 here and +40 in OnEnable, +60 in all. Each later re-enable adds another 40 to hp.
+/// level 2, +20 here and +40 in OnEnable, +60 in all. A later re-enable starts again from hp0, the
+/// health Awake left, and adds the bonus of the level then.
 /// </summary>
 public class AIZombie : AITerroist
 {
@@ -23,6 +24,7 @@ public class AIZombie : AITerroist
         timeGoHide = Random.Range(5f, 12f);
 
         hp += SpawEnemy.level * 10;
+        hp0 = hp;
         // hhp is the health that ApplyDamage() reduces; hp only seeds it.
         hhp = hp;
 
@@ -36,7 +38,7 @@ public class AIZombie : AITerroist
 
         // pick another target
         targetRandom = nodeArrayPoints.GetChild(Random.Range(0, nodeArrayPoints.transform.childCount)).position;
-        hp += SpawEnemy.level * 20;
+        hp = hp0 + SpawEnemy.level * 20;
         hhp = hp;
 
         // Resets what a previous death changed (stopped agent, heavy drag, no gravity, colliders

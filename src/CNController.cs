@@ -79,9 +79,8 @@ public class CNController : MonoBehaviour {
 			float hDiff = vec.x;
 			float vDiff = vec.y;
             
-            // isMoving is true only when both stick axes are nonzero, so pushing along one axis
-            // alone still plays the idle animation.
-            if(hDiff != 0 && vDiff != 0)
+            // isMoving is true when either stick axis is nonzero.
+            if(hDiff != 0 || vDiff != 0)
                 isMoving = true;
             else
                 isMoving = false;
@@ -130,7 +129,8 @@ public class CNController : MonoBehaviour {
 	        dir = transformCam.TransformDirection(dir) * inAirControl;
 	        transform.position += dir * Time.deltaTime;
         }
-		
+		// OnCollisionStay sets it again after this physics step while any contact lasts.
+		grounded = false;
 	}
 	
 	/// <summary>
@@ -218,11 +218,11 @@ public class CNController : MonoBehaviour {
 		GameObject.Find("ControlFreak").GetComponent<TouchController>().enabled = false;
 		GameObject.Find("Canvas").transform.Find("GroupGameOver").gameObject.SetActive(true);
 		GameObject.Find("Canvas").transform.Find("GroupGameOver").Find("BG").Find("TextScore").GetComponent<Text>().text = "Your Score : " + SpawEnemy.score;
-		// The best score is read before saving, so the label shows the previous best even when
-		// beaten this round.
+		// A score above the saved best is saved and shown as the new best.
 		int bestScore = PlayerPrefs.GetInt("bestscore", 0);
 		if(SpawEnemy.score > bestScore)
 		{
+			bestScore = SpawEnemy.score;
 			PlayerPrefs.SetInt("bestscore", SpawEnemy.score);
       		PlayerPrefs.Save();
 		}

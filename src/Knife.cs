@@ -123,6 +123,8 @@ public class Knife : MonoBehaviour {
 	{
 		if(textBullet != null)
 			textBullet.text = "00";
+		// A swing cut off by switching weapons leaves inAttack set, so each draw clears it.
+		inAttack = false;
 		StartCoroutine("DrawWeapon1");
 	}
 	IEnumerator DrawWeapon1()

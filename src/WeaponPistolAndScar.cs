@@ -309,6 +309,7 @@ public class WeaponPistolAndScar : MonoBehaviour {
 				weaponAnim.GetComponent<Animation>().CrossFade("idle");
 				
 				bulletsLeft = bulletsPerMag;
+				magazines--;
 				textBullet.text = "" + bulletsLeft;
 			}
 			reloading = false;

@@ -19,7 +19,7 @@ public class BulletTests
 		play.Run("wait 1.6");
 		GameObject enemy = Play.Enemy(0, 12);
 		play.Run("hold fire 0.0167", "wait 0.2");
-		Assert.Equal(190f / 240, Play.Bar(enemy));
+		Assert.Equal(170f / 220, Play.Bar(enemy));
 		Assert.Contains(GameObject.FindGameObjectsWithTag("Blood"), blood => blood.transform.position.z > 10);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
 		enemy.SetActive(false);
@@ -52,7 +52,7 @@ public class BulletTests
 		play.Run("wait 0.2");
 		Assert.False(rocket.activeSelf);
 		Assert.Single(GameObject.FindGameObjectsWithTag("Explosion"));
-		Assert.Equal(140f / 240, Play.Bar(near));
+		Assert.Equal(120f / 220, Play.Bar(near));
 		Assert.Equal(1, Play.Bar(far));
 	}
 
@@ -66,7 +66,7 @@ public class BulletTests
 		shot.Owner = Play.player;
 		play.Run("wait 0.5");
 		Assert.False(shot.gameObject);
-		Assert.Equal(190f / 240, Play.Bar(enemy));
+		Assert.Equal(170f / 220, Play.Bar(enemy));
 		Assert.True(GameObject.Find("Impact(Clone)").transform.position.z > 30);
 		play.Run("wait 3");
 		Assert.Null(GameObject.Find("Impact(Clone)"));

@@ -27,15 +27,33 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void TerroristKeepsChasingTheSeenPlayerAtTwoHundredFramesASecond()
+	{
+		Play play = new Play("scene1");
+		play.Run("wait 0.5");
+		NavMeshAgent agent = Play.Enemy(0, 25).GetComponent<NavMeshAgent>();
+		Engine.frameTime = 1f / 200;
+		try
+		{
+			Assert.True(play.Until(() => !agent.enabled, 1));
+			Play.player.transform.position = new Vector3(0, 2, -25);
+			play.Run("wait 2.5");
+			Assert.False(agent.enabled);
+		}
+		finally { Engine.frameTime = 1f / 60; }
+	}
+
+	[Fact]
 	public void TerroristHealthBarFallsAndAtZeroItDiesAndIsHiddenFiveSecondsLater()
 	{
 		Play play = new Play("scene1");
 		play.Run("wait 0.5");
 		GameObject enemy = Play.Enemy(0, 35);
-		enemy.SendMessage("ApplyDamage", 60);
+		enemy.SendMessage("ApplyDamage", 55);
 		Assert.Contains("bar 0.75", play.Run("wait 0.1"));
 		enemy.SendMessage("ApplyDamage", 180);
 		Assert.Matches("TextScore \"Score 50\" .* TextToast \"Enemy down\"", play.Run("wait 0.1"));
+		Assert.DoesNotContain(" bar ", play.screen);
 		Assert.StartsWith("dead", Play.Anim(enemy));
 		Assert.False(enemy.GetComponent<CapsuleCollider>().enabled);
 		Assert.True(enemy.activeSelf);
@@ -62,5 +80,8 @@ public class EnemyTests
 		zombie.SendMessage("ApplyDamage", 1000);
 		Assert.Equal(100, SpawEnemy.score);
 		Assert.DoesNotContain("TextToast", play.Run("wait 2"));
+		zombie.SetActive(false);
+		zombie.SetActive(true);
+		Assert.Equal(200 + 10 + 20, zombie.GetComponent<AIZombie>().hp);
 	}
 }

@@ -21,10 +21,12 @@ public class GameTests
 		Assert.Contains("TextLevel \"Level 1\"", play.Run("wait 163.8"));
 		Assert.Contains("TextLevel \"Level 2\"", play.Run("wait 0.2"));
 		AITerroist again = first.GetComponent<AITerroist>();
-		first.SetActive(false);
-		int hp = again.hp;
-		first.SetActive(true);
-		Assert.Equal(hp + 2 * 20, again.hp);
+		for (int reuse = 0; reuse < 2; reuse++)
+		{
+			first.SetActive(false);
+			first.SetActive(true);
+		}
+		Assert.Equal(200 + 2 * 20, again.hp);
 		Transform text = GameObject.Find("LevelUpCanvas(Clone)").transform.Find("Text");
 		float y = text.position.y;
 		play.Run("wait 1");

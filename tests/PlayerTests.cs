@@ -17,8 +17,10 @@ public class PlayerTests
 		Assert.True(moved.x > 3.5f && moved.z < -3.5f);
 		Assert.Equal("Run", Play.Anim(GameObject.Find("Weapons")));
 		Assert.StartsWith("step", Play.player.GetComponent<AudioSource>().clip.name);
-		play.Run("stick 0 1 0.5");
+		play.Run("wait 0.5");
 		Assert.Equal("IdleBreath", Play.Anim(GameObject.Find("Weapons")));
+		play.Run("stick 0 1 0.5");
+		Assert.Equal("Run", Play.Anim(GameObject.Find("Weapons")));
 	}
 
 	[Fact]
@@ -71,7 +73,7 @@ public class PlayerTests
 		Assert.False(Play.player.GetComponent<CNMouseLook>().enabled);
 		Assert.Equal("idle", Play.Anim(enemy));
 		Assert.DoesNotContain("GroupGameOver", play.Run("wait 1.9"));
-		Assert.Contains("HP 0.00 blood | GroupGameOver \"Your Score : 120\" \"Best Score : 70\"", play.Run("wait 0.2"));
+		Assert.Contains("HP 0.00 blood | GroupGameOver \"Your Score : 120\" \"Best Score : 120\"", play.Run("wait 0.2"));
 		Assert.False(Play.Get<TouchController>("ControlFreak").enabled);
 		Assert.DoesNotContain("[Advertisement] Show", play.Printed);
 		play.Run("wait 1");

@@ -10,6 +10,7 @@ public class WeaponTests
 	public void PistolIsDrawnThenFiresPooledBulletsAtItsRateClicksWhenEmptyAndReloads()
 	{
 		Play play = new Play("scene1");
+		Play.Get<WeaponPistolAndScar>("Pistol").magazines = 1;
 		Assert.Contains("TextBullet \"\" | HP 1.00 | player (0.0, 2.0, 0.0) yaw 0 pitch 0 | Pistol mdraw", play.Run("hold fire 0.5"));
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
 		play.Run("wait 1.1", "hold fire 0.0167");
@@ -31,6 +32,7 @@ public class WeaponTests
 		Assert.True(Static.canChangeWP);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
 		Assert.Contains("Pistol idle", play.Run("tap reload"));
+		Assert.Equal(0, Bullets(play.Run("hold fire 6", "tap reload", "wait 3.5")));
 	}
 
 	[Fact]
@@ -81,5 +83,7 @@ public class WeaponTests
 		wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f);
 		play.Run("wait 0.5", "hold fire 0.6");
 		Assert.Single(GameObject.FindGameObjectsWithTag("Smoke"));
+		play.Run("click Weapons changeWeaponClick", "wait 1.6", "click Weapons changeWeaponClick", "wait 1.6", "click Weapons changeWeaponClick", "wait 1");
+		Assert.DoesNotContain("| Knife draw", play.Run("hold fire 0.3"));
 	}
 }
