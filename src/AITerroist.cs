@@ -93,7 +93,7 @@ public class AITerroist : MonoBehaviour {
 		
 		anim.Play("idleall");
 		
-		lastPos = new Vector3(target.position.x,target.position.y,target.position.z);
+		lastPos = target.position;
 		state = State.GOTOLASTPOSTARGET;
 		
 		timeGoHide = UnityEngine.Random.Range(5f, 12f);
@@ -104,8 +104,8 @@ public class AITerroist : MonoBehaviour {
 		// The health bar is parented under the canvas's first child rather than this enemy, so it
 		// is positioned in screen space every frame in Update.
 		hBar = (GameObject)Instantiate(healthBar,GameObject.Find("Canvas").transform.GetChild(0));
-		hBar.GetComponent<RectTransform>().localPosition = new Vector3(0,0,0);
-		hBar.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+		hBar.GetComponent<RectTransform>().localPosition = Vector3.zero;
+		hBar.GetComponent<RectTransform>().localScale = Vector3.one;
 		
 		hBar.SetActive(false);
 		
@@ -124,7 +124,7 @@ public class AITerroist : MonoBehaviour {
 		// 260.
 		hp = hp0 + (SpawEnemy.level * 20);
 		hhp = hp;
-		hBar.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+		hBar.GetComponent<RectTransform>().localScale = Vector3.one;
 		if (agent != null)
 		{
 			agent.enabled = true;
@@ -149,7 +149,7 @@ public class AITerroist : MonoBehaviour {
 	protected  bool CanSeeTarget()
 	{
 		RaycastHit hitInfo;
-		if (Physics.Linecast (mTransform.position + new Vector3(0,3.2f,0), target.position + new Vector3(0,1,0), out hitInfo, layerMask)) {
+		if (Physics.Linecast (mTransform.position + new Vector3(0,3.2f,0), target.position + Vector3.up, out hitInfo, layerMask)) {
 			return hitInfo.transform == target;
 		} else {
 			return false;
@@ -185,7 +185,7 @@ public class AITerroist : MonoBehaviour {
 			b.GetComponent<Rigidbody> ().velocity = Vector3.zero;
 			// Aims one unit above the player's position, then normalizes so the force is always
 			// 6000 whatever the distance.
-			Vector3 dir = target.position - muzzleFlash.position + new Vector3 (0, 1.0f, 0);
+			Vector3 dir = target.position - muzzleFlash.position + Vector3.up;
 			b.GetComponent<Rigidbody> ().AddForce (dir.normalized*6000);
 		}
 		yield return new WaitForSeconds(0.3f + delayShootTime);
@@ -204,7 +204,7 @@ public class AITerroist : MonoBehaviour {
 			b.transform.position = muzzleFlash.position;
 			b.transform.rotation = Quaternion.identity;
 			b.GetComponent<Rigidbody> ().velocity = Vector3.zero;
-			Vector3 dir = target.position - muzzleFlash.position + new Vector3 (0, 1.0f, 0);
+			Vector3 dir = target.position - muzzleFlash.position + Vector3.up;
 			b.GetComponent<Rigidbody> ().AddForce (dir.normalized*6000);
 		}
 		
@@ -233,14 +233,13 @@ public class AITerroist : MonoBehaviour {
 			return;
 		
 		if (CanSeeTarget ()) {
-			float delHeightABS = Mathf.Abs(mTransform.position.y - target.position.y);
+			float heightDiff = Mathf.Abs(mTransform.position.y - target.position.y);
 			
-			if (delHeightABS < 12.0f) {
+			if (heightDiff < 12.0f) {
 					state = State.ATTACK;
 					timeGoHide = 0;
-					AudioSource audio = GetComponent<AudioSource>();
-					if(!audio.isPlaying)
-						audio.PlayOneShot(hahaSound);
+					if(!audioSource.isPlaying)
+						audioSource.PlayOneShot(hahaSound);
 			} else {
 				// The guard keeps a new random waypoint from being picked every frame while
 				// already travelling.
@@ -285,9 +284,9 @@ public class AITerroist : MonoBehaviour {
 		// If the enemy moved slower than 2.4 units a second (0.04 units in a frame at 60 frames a
 		// second) for a total of over 2 seconds it is treated as stuck, and navigation resumes
 		// toward the nearest waypoint.
-		Vector3 delMagOb = mTransform.position - lastPos;
-		delMagOb.y = 0;
-		if (delMagOb.magnitude < 2.4f * Time.deltaTime) {
+		Vector3 moved = mTransform.position - lastPos;
+		moved.y = 0;
+		if (moved.magnitude < 2.4f * Time.deltaTime) {
 			timeCount += Time.deltaTime;
 			
 			if (timeCount > 2.0f) {
@@ -341,9 +340,9 @@ public class AITerroist : MonoBehaviour {
 				
 				lastVisiblePlayerPosition.Set (target.position.x, target.position.y, target.position.z);
 				
-				Vector3 dirPh = mTransform.position - target.position;
-				dirPh.y = 0;
-				float distance = dirPh.magnitude;
+				Vector3 fromTarget = mTransform.position - target.position;
+				fromTarget.y = 0;
+				float distance = fromTarget.magnitude;
 				
 				if (distance > dontComeCloserRange) {
 					MoveTowards (lastVisiblePlayerPosition);
@@ -351,19 +350,19 @@ public class AITerroist : MonoBehaviour {
 					RotateTowards (lastVisiblePlayerPosition);
 				}
 				
-				Vector3 dir = mTransform.forward;
-				Vector3 dirVphAng = lastVisiblePlayerPosition - mTransform.position;
-				dirVphAng.y = 0;
-				float angel = Vector3.Angle (dirVphAng, dir);
+				Vector3 forward = mTransform.forward;
+				Vector3 toPlayer = lastVisiblePlayerPosition - mTransform.position;
+				toPlayer.y = 0;
+				float angle = Vector3.Angle (toPlayer, forward);
 				if (!isAttacking) {
 					// Close enough and facing the player within shootAngle switches to standing
 					// fire; farther away it fires on the run instead.
 					if (distance < shootRange) {
-						if (angel < shootAngle) {
+						if (angle < shootAngle) {
 							state = State.ATTACKSHOOT;
 						}
 					} else {
-						if (angel < shootAngle) {
+						if (angle < shootAngle) {
 							StartCoroutine("ShootWhenRun");
 						}
 					}
@@ -376,7 +375,7 @@ public class AITerroist : MonoBehaviour {
 				anim.CrossFade("run");
 				anim.Blend("idle");
 				state = State.GOTOLASTPOSTARGET;
-				targetRandom = new Vector3(lastVisiblePlayerPosition.x,lastVisiblePlayerPosition.y,lastVisiblePlayerPosition.z);
+				targetRandom = lastVisiblePlayerPosition;
 				agent.SetDestination (targetRandom);
 			}
 		}
@@ -402,19 +401,19 @@ public class AITerroist : MonoBehaviour {
 			} else {
 				if (CanSeeTarget ()) {
 					lastVisiblePlayerPosition.Set (target.position.x, target.position.y, target.position.z);
-					Vector3 dirAtkShoot = mTransform.forward;
-					Vector3 dirAtkShootAng = lastVisiblePlayerPosition - mTransform.position;
-					dirAtkShootAng.y = 0;
-					float angelATKSHoot = Vector3.Angle (dirAtkShootAng, dirAtkShoot);
+					Vector3 forward = mTransform.forward;
+					Vector3 toPlayer = lastVisiblePlayerPosition - mTransform.position;
+					toPlayer.y = 0;
+					float angle = Vector3.Angle (toPlayer, forward);
 					if (!isAttacking) {
 						RotateTowards (lastVisiblePlayerPosition);
-						if(angelATKSHoot<shootAngle)
+						if(angle<shootAngle)
 							StartCoroutine("Shoot");
 					}
 				} else {
 					state = State.GOTOLASTPOSTARGET;
 					anim.CrossFade("run");
-					targetRandom = new Vector3(lastVisiblePlayerPosition.x,lastVisiblePlayerPosition.y,lastVisiblePlayerPosition.z);
+					targetRandom = lastVisiblePlayerPosition;
 					agent.enabled = true;
 					agent.Resume();
 					sphereCollider.enabled = false;
@@ -430,10 +429,10 @@ public class AITerroist : MonoBehaviour {
 		if (state == State.GOHIDE) {
 			anim.Play("idle");
 			// Squared ground distance; under 2 means within about 1.41 units of the target.
-			float distoflastr = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
-			if (distoflastr < 2.0f) {
+			float sqrDistance = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
+			if (sqrDistance < 2.0f) {
 				state = State.GOTOLASTPOSTARGET;
-				targetRandom = new Vector3(lastVisiblePlayerPosition.x,lastVisiblePlayerPosition.y,lastVisiblePlayerPosition.z);
+				targetRandom = lastVisiblePlayerPosition;
 				agent.SetDestination (targetRandom);
 			}
 		}
@@ -441,8 +440,8 @@ public class AITerroist : MonoBehaviour {
 		if (state == State.GOTOLASTPOSTARGET) {
 			checkAttackPlayer();
 			
-			float distoflast = (targetRandom.x-mTransform.position.x)*(targetRandom.x-mTransform.position.x)+(targetRandom.z-mTransform.position.z)*(targetRandom.z-mTransform.position.z);
-			if(distoflast<2.0f)
+			float sqrDistance = (targetRandom.x-mTransform.position.x)*(targetRandom.x-mTransform.position.x)+(targetRandom.z-mTransform.position.z)*(targetRandom.z-mTransform.position.z);
+			if(sqrDistance<2.0f)
 			{
 				targetRandom = nodeArrayPoints.GetChild(UnityEngine.Random.Range(0,nodeArrayPoints.transform.childCount)).position;
 				agent.SetDestination (targetRandom);
@@ -461,7 +460,7 @@ public class AITerroist : MonoBehaviour {
 		
 		if (pos.z > 0 && pos.z < 40) {
 			hBar.SetActive(true);
-			hBar.GetComponent<RectTransform>().position = new Vector3(pos.x,pos.y,pos.z);
+			hBar.GetComponent<RectTransform>().position = pos;
 			// Scale falls with distance: at z = 20 the bar is half size, at z = 10 full size.
 			hBar.GetComponent<RectTransform>().localScale = new Vector3(10.0f/pos.z,10.0f/pos.z,1);
 		} else {
@@ -469,8 +468,7 @@ public class AITerroist : MonoBehaviour {
 		}
 		
 		// Fill fraction is current over starting health, from 1 down to 0.
-		float x = (float)hhp / (float)hp;
-		hBar.transform.GetChild (0).localScale = new Vector3 (x, 1, 1);
+		hBar.transform.GetChild (0).localScale = new Vector3 ((float)hhp / hp, 1, 1);
 	}
 	/// <summary>
 	/// Ignores further damage once dead, so the death sound and animation start only once.
