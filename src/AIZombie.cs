@@ -19,7 +19,7 @@ public class AIZombie : AITerroist
         anim["shoot"].layer = 5;
         anim["shoot"].AddMixingTransform(bone);
         anim.Stop();
-        lastPos = new Vector3(target.position.x, target.position.y, target.position.z);
+        lastPos = target.position;
         state = State.GOTOLASTPOSTARGET;
         timeGoHide = Random.Range(5f, 12f);
 
@@ -73,21 +73,19 @@ public class AIZombie : AITerroist
         if (!audioSource.isPlaying)
             audioSource.PlayOneShot(fireSound);
         anim.CrossFade("run");
-        string strAtr = "shoot";
-        anim.Blend(strAtr, 5);
+        anim.Blend("shoot", 5);
         // isAttacking blocks new attacks in Update for the length of the shoot clip.
-        yield return new UnityEngine.WaitForSeconds(anim[strAtr].length);
+        yield return new UnityEngine.WaitForSeconds(anim["shoot"].length);
         isAttacking = false;
     }
 
     protected System.Collections.IEnumerator Shoot()
     {
         isAttacking = true;
-        string strAtr = "shoot";
         if (fireSound)
             audioSource.PlayOneShot(fireSound);
 
-        anim.Blend(strAtr, 5);
+        anim.Blend("shoot", 5);
         RaycastHit hit;
         // Casts from 3 units up along forward, up to 5 units. Any hit on layerMask damages target,
         // not the object that was hit.
@@ -104,7 +102,7 @@ public class AIZombie : AITerroist
             target.gameObject.SendMessage("ApplyDamage", 10, SendMessageOptions.DontRequireReceiver);
         }
         // animation done
-        yield return new UnityEngine.WaitForSeconds(anim.GetComponent<Animation>()[strAtr].length);
+        yield return new UnityEngine.WaitForSeconds(anim.GetComponent<Animation>()["shoot"].length);
         isAttacking = false;
     }
 
@@ -115,21 +113,21 @@ public class AIZombie : AITerroist
     // false
     protected bool MoveTowards(Vector3 position)
     {
-        Vector3 pos = position - mTransform.position;
-        pos.y = 0;
-        mTransform.rotation = Quaternion.LookRotation(pos);
+        Vector3 dir = position - mTransform.position;
+        dir.y = 0;
+        mTransform.rotation = Quaternion.LookRotation(dir);
         mTransform.eulerAngles = new Vector3(0, mTransform.eulerAngles.y, 0);
 
-        pos = mTransform.forward * speed;
-        pos.y = 0;
-        mTransform.position += pos * Time.deltaTime;
+        dir = mTransform.forward * speed;
+        dir.y = 0;
+        mTransform.position += dir * Time.deltaTime;
         anim.CrossFade("run");
 
-        Vector3 pos2 = mTransform.position - lastPos;
-        pos2.y = 0;
+        Vector3 moved = mTransform.position - lastPos;
+        moved.y = 0;
         // Under 0.04 units of horizontal movement since the last frame counts as stuck; more than
         // 2 seconds of such frames triggers the switch.
-        if (pos2.magnitude < 0.04f)
+        if (moved.magnitude < 0.04f)
         {
             timeCount += Time.deltaTime;
             if (timeCount > 2)
@@ -154,12 +152,12 @@ public class AIZombie : AITerroist
     protected void RotateTowards(Vector3 position)
     {
         anim.CrossFade("run");
-        Vector3 pos = position - mTransform.position;
-        pos.y = 0;
+        Vector3 dir = position - mTransform.position;
+        dir.y = 0;
         // Within 0.1 units LookRotation would get a near-zero vector, so the facing is kept.
-        if (pos.magnitude < 0.1f)
+        if (dir.magnitude < 0.1f)
             return;
-        mTransform.rotation = Quaternion.LookRotation(pos);
+        mTransform.rotation = Quaternion.LookRotation(dir);
         mTransform.eulerAngles = new Vector3(0, mTransform.eulerAngles.y, 0);
     }
 
@@ -192,14 +190,13 @@ public class AIZombie : AITerroist
                 lastVisiblePlayerPosition.Set(target.position.x, target.position.y, target.position.z);
 
 
-                Vector3 toTarget = mTransform.position - target.position;
-                toTarget.y = 0;
-                float dist = toTarget.magnitude;
+                Vector3 fromTarget = mTransform.position - target.position;
+                fromTarget.y = 0;
+                float dist = fromTarget.magnitude;
                 // chay lai gan
                 if (dist > dontComeCloserRange)
                 {
-                    bool doesSKip = MoveTowards(target.position);
-                    if (doesSKip)
+                    if (MoveTowards(target.position))
                         return;
                 }
                 else
@@ -208,9 +205,9 @@ public class AIZombie : AITerroist
                 }
 
                 Vector3 forward = mTransform.forward;
-                Vector3 enemyDir = lastVisiblePlayerPosition - mTransform.position;
-                enemyDir.y = 0;
-                float angle = Vector3.Angle(enemyDir, forward);
+                Vector3 toPlayer = lastVisiblePlayerPosition - mTransform.position;
+                toPlayer.y = 0;
+                float angle = Vector3.Angle(toPlayer, forward);
 
                 if (!isAttacking)
                 {
@@ -247,7 +244,7 @@ public class AIZombie : AITerroist
                 anim.CrossFade("run");
 
                 state = State.GOTOLASTPOSTARGET;
-                targetRandom = new Vector3(lastVisiblePlayerPosition.x, lastVisiblePlayerPosition.y, lastVisiblePlayerPosition.z);
+                targetRandom = lastVisiblePlayerPosition;
                 agent.SetDestination(targetRandom);
             }
         }
@@ -260,20 +257,19 @@ public class AIZombie : AITerroist
             {
                 lastVisiblePlayerPosition.Set(target.position.x, target.position.y, target.position.z);
 
-                Vector3 forward2 = mTransform.forward;
-                Vector3 enemyDir2 = lastVisiblePlayerPosition - mTransform.position;
-                enemyDir2.y = 0;
+                Vector3 forward = mTransform.forward;
+                Vector3 toPlayer = lastVisiblePlayerPosition - mTransform.position;
+                toPlayer.y = 0;
 
-                float dist = enemyDir2.magnitude;
+                float dist = toPlayer.magnitude;
                 // chay lai gan
                 if (dist > dontComeCloserRange)
                 {
-                    bool doesSKip = MoveTowards(target.position);
-                    if (doesSKip)
+                    if (MoveTowards(target.position))
                         return;
                 }
 
-                float angle = Vector3.Angle(enemyDir2, forward2);
+                float angle = Vector3.Angle(toPlayer, forward);
 
                 if (!isAttacking)
                 {
@@ -293,7 +289,7 @@ public class AIZombie : AITerroist
                 state = State.GOTOLASTPOSTARGET;
 
                 anim.CrossFade("run");
-                targetRandom = new Vector3(lastVisiblePlayerPosition.x, lastVisiblePlayerPosition.y, lastVisiblePlayerPosition.z);
+                targetRandom = lastVisiblePlayerPosition;
 				agent.enabled = true;
                 agent.Resume();
 
@@ -306,10 +302,10 @@ public class AIZombie : AITerroist
         {
             // going to last target
             checkAttackPlayer();
-            float sqrLenght = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
+            float sqrDistance = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
             // Squared horizontal distance, so this means within about 1.41 units of the
             // destination.
-            if (sqrLenght < 2)
+            if (sqrDistance < 2)
             {
                 // Destination reached: roam to a random waypoint at walking speed.
                 targetRandom = nodeArrayPoints.GetChild(Random.Range(0, nodeArrayPoints.transform.childCount)).position;
@@ -322,16 +318,16 @@ public class AIZombie : AITerroist
         }
         else if (state == State.GOTOTARGET)
         {
-            float sqrLenght = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
-            if (sqrLenght < 2)
+            float sqrDistance = (targetRandom.x - mTransform.position.x) * (targetRandom.x - mTransform.position.x) + (targetRandom.z - mTransform.position.z) * (targetRandom.z - mTransform.position.z);
+            if (sqrDistance < 2)
             {
                 state = State.GOTOLASTPOSTARGET;
                 return;
             }
 
-            Vector3 pos2 = mTransform.position - lastPos;
-            pos2.y = 0;
-            if (pos2.magnitude < 0.04f)
+            Vector3 moved = mTransform.position - lastPos;
+            moved.y = 0;
+            if (moved.magnitude < 0.04f)
             {
                 timeCount += Time.deltaTime;
                 if (timeCount > 2)
