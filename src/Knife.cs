@@ -51,7 +51,7 @@ public class Knife : MonoBehaviour {
 		// Create a temporary game object at "position" with audio source
 		GameObject go = new GameObject("One shot audio");
 		go.transform.position = position;
-		AudioSource source = go.AddComponent<AudioSource>() as AudioSource;
+		AudioSource source = go.AddComponent<AudioSource>();
 		// Set the clip, volume, pitch and other audio source properties here if neccessary
 		source.clip = clip;
 		source.volume = volume;
@@ -62,8 +62,8 @@ public class Knife : MonoBehaviour {
 	
 	IEnumerator MeleeAttack()  // This is where the starting delay comes in
 	{
-		// Range(0, 6) with int arguments excludes 6, so it picks one of the six entries in axeHit.
-		weaponAnim.GetComponent<Animation>().CrossFade(axeHit[Random.Range(0, 6)]);
+		// Range with int arguments excludes its maximum, so it picks one of the entries in axeHit.
+		weaponAnim.GetComponent<Animation>().CrossFade(axeHit[Random.Range(0, axeHit.Length)]);
 		yield return new WaitForSeconds(0.5f);
 		PlayAudioClip(soundAxeSlash, transform.position, 1);
 
@@ -81,9 +81,6 @@ public class Knife : MonoBehaviour {
         RaycastHit hit;
         if (Physics.Raycast(transform.position, direction, out hit, 1000, layerMask.value))
         {
-            Vector3 hitPoint = hit.point;
-            Quaternion hitRotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
-
             if (hit.distance < meleeAttackRange)
             {
                 if(hit.rigidbody)

@@ -66,7 +66,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -145,7 +144,7 @@ namespace UnityEngine
 				if (t < 0 || t > best) continue;
 				best = t;
 				hit = true;
-				hitInfo = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
+				hitInfo = new RaycastHit { point = origin + d * t, distance = t, collider = c };
 			}
 			return hit;
 		}
