@@ -184,7 +184,7 @@ public class CNController : MonoBehaviour {
 			return;
 		hp -= dam;
 		// HP bar width is hp/hp0; with hp0 = 2000 and 300 damage it becomes 0.85.
-		hpBar.localScale = new Vector3((float)hp / (float)hp0, 1, 1);
+		hpBar.localScale = new Vector3((float)hp / hp0, 1, 1);
 		// Keeps the blood overlay shown for 2 seconds, counted down in Update.
 		timeDamage = 2;
 		imgBlood.enabled = true;
@@ -242,6 +242,6 @@ public class CNController : MonoBehaviour {
 	public void incHP()
 	{
 		hp = hp0;
-		hpBar.localScale = new Vector3((float)hp / (float)hp0, 1, 1);
+		hpBar.localScale = new Vector3((float)hp / hp0, 1, 1);
 	}
 }

@@ -16,10 +16,10 @@ public class CanvasScript : MonoBehaviour {
 		// Touch input is disabled so the controls cannot act behind the pause menu.
 		GameObject.Find("ControlFreak").GetComponent<TouchController>().enabled = false;
 		// Sound counts as on when never set; values other than 0 or 1 leave the label unchanged.
-		int coin = PlayerPrefs.GetInt("sound", 1 );
-		if(coin == 1){
+		int sound = PlayerPrefs.GetInt("sound", 1 );
+		if(sound == 1){
 			GameObject.Find("Canvas").transform.Find("GroupPause").transform.Find("BG").Find("ButtonSound").Find("Text").GetComponent<Text>().text = "Sound on";
-		}else  if(coin == 0){
+		}else  if(sound == 0){
 			GameObject.Find("Canvas").transform.Find("GroupPause").transform.Find("BG").Find("ButtonSound").Find("Text").GetComponent<Text>().text = "Sound off";
 		}
 	}
@@ -44,14 +44,14 @@ public class CanvasScript : MonoBehaviour {
 
 	public void soundOnOff(){
 
-		int coin = PlayerPrefs.GetInt("sound", 1 );
-		if(coin == 1){
+		int sound = PlayerPrefs.GetInt("sound", 1 );
+		if(sound == 1){
 			PlayerPrefs.SetInt("sound", 0 );
 			// Write the choice at once so it persists even if the app is closed abruptly.
 			PlayerPrefs.Save();
 			AudioListener.volume = 0;
 			GameObject.Find("Canvas").transform.Find("GroupPause").transform.Find("BG").Find("ButtonSound").Find("Text").GetComponent<Text>().text = "Sound off";
-		}else if(coin == 0){
+		}else if(sound == 0){
 			PlayerPrefs.SetInt("sound", 1 );
 			PlayerPrefs.Save();
 			AudioListener.volume = 1;
