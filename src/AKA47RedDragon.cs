@@ -156,14 +156,14 @@ public class AKA47RedDragon : MonoBehaviour
 							_bullet.GetComponent<Rigidbody>().velocity = Vector3.zero;
 							_bullet.GetComponent<Rigidbody>().AddForce(direction * 6000);
 					}
-					this.PlayAudioClip (this.soundFire, this.transform.position, 1f);
+					PlayAudioClip (soundFire, transform.position, 1f);
 					// LateUpdate shows the flash and light only on the frame that matches this
 					// value.
 					m_LastFrameShot = Time.frameCount;
 				weaponAnim.GetComponent<Animation> ().Rewind ("shoot");
 				weaponAnim.GetComponent<Animation> ().Play ("shoot");
 					bulletsLeft--;
-					textBullet.text = string.Empty + bulletsLeft;
+					textBullet.text = "" + bulletsLeft;
 					CNMouseLook.fireRateValue += 1.2f;
 					yield return new WaitForSeconds (0.6f);
 			}
@@ -188,7 +188,7 @@ public class AKA47RedDragon : MonoBehaviour
         if (!reloading && !playing)
         {
             playing = true;
-            this.PlayAudioClip(this.soundEmpty, this.transform.position, 1f);
+            PlayAudioClip(soundEmpty, transform.position, 1f);
 				weaponAnim.GetComponent<Animation> ().Rewind ("shoot");
 				weaponAnim.GetComponent<Animation> ().Play ("shoot");
             yield return new WaitForSeconds(0.2f);
@@ -209,7 +209,7 @@ public class AKA47RedDragon : MonoBehaviour
 				PlayAudioClip (soundReload, transform.position, 1f);
             yield return new WaitForSeconds(reloadTime);
             bulletsLeft = bulletsPerMag;
-            textBullet.text = string.Empty + bulletsLeft;
+            textBullet.text = "" + bulletsLeft;
             reloading = false;
 				Static.canChangeWP = true;
 				isFiring = false;
@@ -228,6 +228,6 @@ public class AKA47RedDragon : MonoBehaviour
 			draw = false;
 			reloading = false;
 			Static.canChangeWP = true;
-			textBullet.text = string.Empty + bulletsLeft;
+			textBullet.text = "" + bulletsLeft;
     }
 }
